@@ -253,7 +253,7 @@ namespace DynamicIPUpdate
             bool boolReturn = false;
 
             Process proCurrent = Process.GetCurrentProcess();
-            Process[] proProceses = Process.GetProcesses();
+            Process[] proProceses = Process.GetProcessesByName(proCurrent.ProcessName);
 
             foreach (Process proProcess in proProceses)
             {
