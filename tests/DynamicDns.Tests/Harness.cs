@@ -102,7 +102,8 @@ namespace DynamicDns.Tests
 					catch (Exception ex)
 					{
 						failure = ex;
-						next = -1;
+						timer.Stop();
+						Application.Exit();
 					}
 				};
 				timer.Start();
