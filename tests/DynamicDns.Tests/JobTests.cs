@@ -36,10 +36,16 @@ namespace DynamicDns.Tests
 			return new read_data().read().registration.Rows.Cast<DataRow>().SingleOrDefault();
 		}
 
+		// Registers ann, password pw, with the service.
+		private bool Known()
+		{
+			return service.Post("remote_register.php", "remote_register=1&user_name=ann&password=pw&email=ann@example.org&subdomain=ann").StartsWith("Successfull");
+		}
+
 		// Saves a registration of ann whose ip is 10.0.0.1; known, the service has ann with password pw.
 		private void Registered(string password, bool auto_ip_update, bool known = true)
 		{
-			if (known) Assert.StartsWith("Successfull", service.Post("remote_register.php", "remote_register=1&user_name=ann&password=pw&email=ann@example.org&subdomain=ann"));
+			if (known) Assert.True(Known());
 			reg_info registration = new reg_info();
 			registration.registration.Rows.Add("ann", password, "ann", "ann@example.org", "10.0.0.1", auto_ip_update);
 			new read_data().write(registration);
@@ -129,7 +135,7 @@ namespace DynamicDns.Tests
 			Registered("pw", true, known: false);
 
 			Run(started, Menu("mnRemRegistration"), Answer("Incorrect registration information", "OK"),
-				Until(() => Saved() != null && service.Post("remote_register.php", "remote_register=1&user_name=ann&password=pw&email=ann@example.org&subdomain=ann").StartsWith("Successfull")),
+				Until(() => Saved() != null && Known()),
 				Menu("mnRemRegistration"), Answer("Registration removed", "OK"),
 				Until(() => !File.Exists("registration_info.xml") && Field<System.Windows.Forms.MenuItem>(Form, "mnRegister").Enabled),
 				Menu("mnRegister"), In<pre_registration>("btn_yes"),
