@@ -371,9 +371,9 @@ namespace DynamicIPUpdate
                             update_info.WriteXml(@"version_info.xml");
                         }
                         timer_update_check.Stop();
-                        TimeSpan ts = System.DateTime.Now - compare_time;
-                        if (ts.Milliseconds > 0)
-                            timer_update_check.Interval = ts.Milliseconds;
+                        TimeSpan ts = compare_time - System.DateTime.Now;
+                        if (ts.TotalMilliseconds > 0)
+                            timer_update_check.Interval = (int)ts.TotalMilliseconds;
                         else
                             timer_update_check.Interval = this.update_check_interval;
                         timer_update_check.Start();
@@ -383,6 +383,7 @@ namespace DynamicIPUpdate
                     catch
                     {
                         perform_check = true;
+                        update_info.version.Rows.Clear();
                     }
                 }
             }
@@ -431,7 +432,7 @@ namespace DynamicIPUpdate
 					if(Convert.ToBoolean(registration.registration.Rows[0]["auto_ip_update"]))
 					{
 						web_data web = new web_data();
-						System.Net.WebResponse response = web.getPage("http://ddns-service.example/remote_update.php","remote_update=1&user_name="+registration.registration.Rows[0]["user_name"].ToString().Trim()+"&password="+registration.registration.Rows[0]["password"].ToString().Trim());
+						System.Net.WebResponse response = web.getPage("http://ddns-service.example/remote_update.php","remote_update=1&user_name="+Uri.EscapeDataString(registration.registration.Rows[0]["user_name"].ToString().Trim())+"&password="+Uri.EscapeDataString(registration.registration.Rows[0]["password"].ToString().Trim()));
 						string str_resposne = "";
 						if(response != null)
 						{
@@ -502,6 +503,7 @@ namespace DynamicIPUpdate
                 this.mn_run_at_startup_enable.Enabled = false;
                 this.mn_run_at_startup_disable.Enabled = true;
             }
+            runKey.Close();
 		}
 
 		private void set_registered()
@@ -534,7 +536,7 @@ namespace DynamicIPUpdate
 				if(registration.registration.Rows.Count > 0)
 				{
 					web_data web = new web_data();
-                    System.Net.WebResponse response = web.getPage("http://www.ddns-service.example/remote_remove_registration.php", "remote_register_remove=1&user_name=" + registration.registration.Rows[0]["user_name"].ToString().Trim()+"&subdomain="+registration.registration.Rows[0]["subdomain"].ToString().Trim()+"&password="+registration.registration.Rows[0]["password"].ToString().Trim()+"&email="+registration.registration.Rows[0]["email"].ToString().Trim()+"&ip="+registration.registration.Rows[0]["ip"].ToString().Trim());
+                    System.Net.WebResponse response = web.getPage("http://www.ddns-service.example/remote_remove_registration.php", "remote_register_remove=1&user_name=" + Uri.EscapeDataString(registration.registration.Rows[0]["user_name"].ToString().Trim())+"&subdomain="+Uri.EscapeDataString(registration.registration.Rows[0]["subdomain"].ToString().Trim())+"&password="+Uri.EscapeDataString(registration.registration.Rows[0]["password"].ToString().Trim())+"&email="+Uri.EscapeDataString(registration.registration.Rows[0]["email"].ToString().Trim())+"&ip="+Uri.EscapeDataString(registration.registration.Rows[0]["ip"].ToString().Trim()));
 					string str_resposne = "";
 					if(response != null)
 					{
@@ -609,6 +611,7 @@ namespace DynamicIPUpdate
             {
                 runKey.SetValue("Mivato_DynamicDns", Application.ExecutablePath.ToString());
             }
+            runKey.Close();
             this.mn_run_at_startup_enable.Enabled = false;
             this.mn_run_at_startup_disable.Enabled = true;
         }
@@ -621,6 +624,7 @@ namespace DynamicIPUpdate
             {
                  runKey.DeleteValue("Mivato_DynamicDns");
             }
+            runKey.Close();
             this.mn_run_at_startup_enable.Enabled = true;
             this.mn_run_at_startup_disable.Enabled = false;
         }

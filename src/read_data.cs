@@ -78,6 +78,7 @@ namespace DynamicIPUpdate
 				{
 					runKey.SetValue("Mivato_DynamicDns", System.Reflection.Assembly.GetExecutingAssembly().Location);
 				}
+				runKey.Close();
 			}
 			catch
 			{ 

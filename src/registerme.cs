@@ -99,7 +99,7 @@ namespace DynamicIPUpdate
 		private void btn_register_Click(object sender, System.EventArgs e)
 		{
 			web_data web = new web_data();
-			WebResponse response = web.getPage("http://ddns-service.example/remote_register.php", "remote_register=1&user_name="+this.txt_user_name.Text.Trim()+"&password="+this.txt_password.Text.Trim()+"&email="+this.txt_email.Text.Trim()+"&subdomain="+this.txt_subdomain.Text.Trim());
+			WebResponse response = web.getPage("http://ddns-service.example/remote_register.php", "remote_register=1&user_name="+Uri.EscapeDataString(this.txt_user_name.Text.Trim())+"&password="+Uri.EscapeDataString(this.txt_password.Text.Trim())+"&email="+Uri.EscapeDataString(this.txt_email.Text.Trim())+"&subdomain="+Uri.EscapeDataString(this.txt_subdomain.Text.Trim()));
 			string str_response = "";
 			if(response != null)
 			{

@@ -15,6 +15,8 @@ namespace DynamicDns.Tests
 	public sealed class JobTests : IDisposable
 	{
 		private const string RunKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
+		// a password with reserved form characters, which the program must post encoded
+		private const string Password = "p&w+";
 		private readonly Service service;
 		private readonly Func<System.Windows.Forms.Form[], bool> started = Answer("DynamicDns is now running", "OK");
 		private readonly Func<System.Windows.Forms.Form[], bool> not_now = In<pre_registration>("btn_no");
@@ -36,13 +38,13 @@ namespace DynamicDns.Tests
 			return new read_data().read().registration.Rows.Cast<DataRow>().SingleOrDefault();
 		}
 
-		// Registers ann, password pw, with the service.
+		// Registers ann, password Password, with the service.
 		private bool Known()
 		{
-			return service.Post("remote_register.php", "remote_register=1&user_name=ann&password=pw&email=ann@example.org&subdomain=ann").StartsWith("Successfull");
+			return service.Post("remote_register.php", "remote_register=1&user_name=ann&password=" + Uri.EscapeDataString(Password) + "&email=ann@example.org&subdomain=ann").StartsWith("Successfull");
 		}
 
-		// Saves a registration of ann whose ip is 10.0.0.1; known, the service has ann with password pw.
+		// Saves a registration of ann whose ip is 10.0.0.1; known, the service has ann with password Password.
 		private void Registered(string password, bool auto_ip_update, bool known = true)
 		{
 			if (known) Assert.True(Known());
@@ -87,11 +89,12 @@ namespace DynamicDns.Tests
 				In<registerme>("btn_register", "txt_user_name=ann", "txt_password=pw", "txt_email=ann@example.org", "txt_subdomain=taken"),
 				Answer("Subdomain is already taken", "OK"),
 				Until(() => Saved() == null),
-				In<registerme>("btn_register", "txt_subdomain=ann"),
-				Until(() => Field<System.Windows.Forms.MenuItem>(Form, "mnUpdateIp").Enabled));
+				In<registerme>("btn_register", "txt_subdomain=ann", "txt_password=" + Password),
+				Until(() => Field<System.Windows.Forms.MenuItem>(Form, "mnUpdateIp").Enabled),
+				Menu("mnUpdateIp"), Answer("Successfull", "OK"));
 
 			DataRow saved = Saved();
-			Assert.Equal(new object[] { "ann", "pw", "ann", "ann@example.org", "127.0.0.1", true }, saved.ItemArray);
+			Assert.Equal(new object[] { "ann", Password, "ann", "ann@example.org", "127.0.0.1", true }, saved.ItemArray);
 			Assert.False(Field<System.Windows.Forms.MenuItem>(Form, "mnRegister").Enabled);
 			Assert.True(Field<System.Windows.Forms.MenuItem>(Form, "mnRemRegistration").Enabled);
 			Assert.True(Field<System.Windows.Forms.MenuItem>(Form, "mnUpdate").Enabled);
@@ -104,17 +107,17 @@ namespace DynamicDns.Tests
 
 			Run(started, Menu("mnUpdateIp"), Answer("Incorrect user name or password", "OK"),
 				Until(() => (string)Saved()["ip"] == "10.0.0.1"),
-				Menu("mnUpdate"), In<updateme>("btn_save", "txt_password=pw"),
+				Menu("mnUpdate"), In<updateme>("btn_save", "txt_password=" + Password),
 				Menu("mnUpdateIp"), Answer("Successfull", "OK"));
 
 			Assert.Equal("127.0.0.1", Saved()["ip"]);
-			Assert.Equal("pw", Saved()["password"]);
+			Assert.Equal(Password, Saved()["password"]);
 		}
 
 		[Fact]
 		public void Timer_updates_the_ip_without_a_message_only_while_auto_update_is_saved()
 		{
-			Registered("pw", true);
+			Registered(Password, true);
 			string before_cancel = null, after_cancel = null;
 
 			Run(started, Tick("timer1"), Until(() => (string)Saved()["ip"] == "127.0.0.1"),
@@ -132,7 +135,7 @@ namespace DynamicDns.Tests
 		[Fact]
 		public void Remove_registration_keeps_unknown_details_and_removes_known_ones_then_Register_works_again()
 		{
-			Registered("pw", true, known: false);
+			Registered(Password, true, known: false);
 
 			Run(started, Menu("mnRemRegistration"), Answer("Incorrect registration information", "OK"),
 				Until(() => Saved() != null && Known()),
