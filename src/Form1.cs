@@ -25,11 +25,11 @@ namespace DynamicIPUpdate
         [DllImport("user32.dll")]
         private static extern int IsIconic(IntPtr hWnd);
 		private System.Windows.Forms.NotifyIcon notifyIcon1;
-		private System.Windows.Forms.Timer timer1;
+		private System.Windows.Forms.Timer timer_ip_update;
         private ContextMenu contextMenu1;
         private MenuItem mnHide;
         private MenuItem mnShow;
-        private MenuItem menuItem3; 
+        private MenuItem mnExit; 
         private MenuItem mnUpdateIp;
 		private System.ComponentModel.IContainer components;
         private bool registered = false;
@@ -42,7 +42,7 @@ namespace DynamicIPUpdate
         private MenuItem mn_forgot_password;
         private Timer timer_update_check;
         private string str_delete;
-        private MenuItem menuItem1;
+        private MenuItem mn_run_at_startup;
         private MenuItem mn_run_at_startup_enable;
         private MenuItem mn_run_at_startup_disable;
         private int update_check_interval;
@@ -83,11 +83,11 @@ namespace DynamicIPUpdate
             this.mnShow = new System.Windows.Forms.MenuItem();
             this.mnAbout = new System.Windows.Forms.MenuItem();
             this.mn_forgot_password = new System.Windows.Forms.MenuItem();
-            this.menuItem3 = new System.Windows.Forms.MenuItem();
-            this.timer1 = new System.Windows.Forms.Timer(this.components);
+            this.mnExit = new System.Windows.Forms.MenuItem();
+            this.timer_ip_update = new System.Windows.Forms.Timer(this.components);
             this.timer_update_check = new System.Windows.Forms.Timer(this.components);
             this.webMain = new AxSHDocVw.AxWebBrowser();
-            this.menuItem1 = new System.Windows.Forms.MenuItem();
+            this.mn_run_at_startup = new System.Windows.Forms.MenuItem();
             this.mn_run_at_startup_enable = new System.Windows.Forms.MenuItem();
             this.mn_run_at_startup_disable = new System.Windows.Forms.MenuItem();
             ((System.ComponentModel.ISupportInitialize)(this.webMain)).BeginInit();
@@ -111,8 +111,8 @@ namespace DynamicIPUpdate
             this.mnShow,
             this.mnAbout,
             this.mn_forgot_password,
-            this.menuItem1,
-            this.menuItem3});
+            this.mn_run_at_startup,
+            this.mnExit});
             // 
             // mnRegister
             // 
@@ -136,21 +136,21 @@ namespace DynamicIPUpdate
             // 
             this.mnUpdateIp.Index = 3;
             this.mnUpdateIp.Text = "Update IP";
-            this.mnUpdateIp.Click += new System.EventHandler(this.menuItem4_Click);
+            this.mnUpdateIp.Click += new System.EventHandler(this.mnUpdateIp_Click);
             // 
             // mnHide
             // 
             this.mnHide.Index = 4;
             this.mnHide.Text = "Hide";
             this.mnHide.Visible = false;
-            this.mnHide.Click += new System.EventHandler(this.menuItem1_Click);
+            this.mnHide.Click += new System.EventHandler(this.mnHide_Click);
             // 
             // mnShow
             // 
             this.mnShow.Index = 5;
             this.mnShow.Text = "Show";
             this.mnShow.Visible = false;
-            this.mnShow.Click += new System.EventHandler(this.menuItem2_Click);
+            this.mnShow.Click += new System.EventHandler(this.mnShow_Click);
             // 
             // mnAbout
             // 
@@ -164,11 +164,11 @@ namespace DynamicIPUpdate
             this.mn_forgot_password.Text = "Forgot password";
             this.mn_forgot_password.Click += new System.EventHandler(this.mn_forgot_password_Click);
             // 
-            // menuItem3
+            // mnExit
             // 
-            this.menuItem3.Index = 9;
-            this.menuItem3.Text = "Exit";
-            this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+            this.mnExit.Index = 9;
+            this.mnExit.Text = "Exit";
+            this.mnExit.Click += new System.EventHandler(this.mnExit_Click);
             // 
             // timer_update_check
             // 
@@ -183,13 +183,13 @@ namespace DynamicIPUpdate
             this.webMain.Size = new System.Drawing.Size(775, 137);
             this.webMain.TabIndex = 1;
             // 
-            // menuItem1
+            // mn_run_at_startup
             // 
-            this.menuItem1.Index = 8;
-            this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.mn_run_at_startup.Index = 8;
+            this.mn_run_at_startup.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.mn_run_at_startup_enable,
             this.mn_run_at_startup_disable});
-            this.menuItem1.Text = "Run at start up";
+            this.mn_run_at_startup.Text = "Run at start up";
             // 
             // mn_run_at_startup_enable
             // 
@@ -267,7 +267,7 @@ namespace DynamicIPUpdate
         }
 
         #region close
-        private void menuItem3_Click(object sender, EventArgs e)
+        private void mnExit_Click(object sender, EventArgs e)
         {
             DialogResult userchoice = MessageBox.Show(this, "If you exit DynamicDns, your webserver may lose access from outside world. \r\nDo you wan't to exit DynamicDns?", "Exit DynamicDns?", MessageBoxButtons.YesNo);
             if (userchoice == DialogResult.Yes)
@@ -276,7 +276,7 @@ namespace DynamicIPUpdate
             }
         }
 
-        private void menuItem2_Click(object sender, EventArgs e)
+        private void mnShow_Click(object sender, EventArgs e)
         {
             this.Show();
             WindowState = FormWindowState.Normal;
@@ -284,7 +284,7 @@ namespace DynamicIPUpdate
         }
         #endregion
 
-        private void menuItem1_Click(object sender, System.EventArgs e)
+        private void mnHide_Click(object sender, System.EventArgs e)
 		{
 			hideme();
 		}
@@ -322,12 +322,12 @@ namespace DynamicIPUpdate
 			{
 				registerme();
 			}
-			this.timer1.Tick += new EventHandler(timer1_Tick);
+			this.timer_ip_update.Tick += new EventHandler(timer_ip_update_Tick);
             int m = 1000;
             int s = 60;
             int ms = m * s;
-			this.timer1.Interval = 5* ms;
-			this.timer1.Start();
+			this.timer_ip_update.Interval = 5* ms;
+			this.timer_ip_update.Start();
 		}
 
         private void update_check()
@@ -404,7 +404,7 @@ namespace DynamicIPUpdate
         }
 
  
-		private void timer1_Tick(object sender, System.EventArgs e)
+		private void timer_ip_update_Tick(object sender, System.EventArgs e)
 		{
 			this.updateme(false);
 		}
@@ -521,7 +521,7 @@ namespace DynamicIPUpdate
 			hideme();
 		}		
 
-		private void menuItem4_Click(object sender, System.EventArgs e)
+		private void mnUpdateIp_Click(object sender, System.EventArgs e)
 		{
 			updateme(true);
 		}

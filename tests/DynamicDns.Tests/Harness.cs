@@ -145,7 +145,7 @@ namespace DynamicDns.Tests
 		{
 			return forms =>
 			{
-				if (forms.Length != 1 || Form == null || !Field<System.Windows.Forms.Timer>(Form, "timer1").Enabled) return false;
+				if (forms.Length != 1 || Form == null || !Field<System.Windows.Forms.Timer>(Form, "timer_ip_update").Enabled) return false;
 				Form.BeginInvoke(work);
 				return true;
 			};

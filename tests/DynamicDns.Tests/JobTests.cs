@@ -120,13 +120,13 @@ namespace DynamicDns.Tests
 			Registered(Password, true);
 			string before_cancel = null, after_cancel = null;
 
-			Run(started, Tick("timer1"), Until(() => (string)Saved()["ip"] == "127.0.0.1"),
+			Run(started, Tick("timer_ip_update"), Until(() => (string)Saved()["ip"] == "127.0.0.1"),
 				Menu("mnUpdate"), Until(() => (before_cancel = File.ReadAllText("registration_info.xml")) != null),
 				In<updateme>("btn_cancel", "chk_auto_ip_update=false", "txt_password=changed"),
 				Do(() => after_cancel = File.ReadAllText("registration_info.xml")), Menu("mnUpdate"), In<updateme>("btn_save", "chk_auto_ip_update=false"),
-				Tick("timer1"), Until(() => service.Count("remote_update.php") == 1));
+				Tick("timer_ip_update"), Until(() => service.Count("remote_update.php") == 1));
 
-			Assert.Equal(300000, Field<System.Windows.Forms.Timer>(Form, "timer1").Interval);
+			Assert.Equal(300000, Field<System.Windows.Forms.Timer>(Form, "timer_ip_update").Interval);
 			Assert.DoesNotContain(Messages, m => m.Contains("Successfull"));
 			Assert.Equal(before_cancel, after_cancel);
 			Assert.False((bool)Saved()["auto_ip_update"]);
@@ -190,8 +190,8 @@ namespace DynamicDns.Tests
 		[Fact]
 		public void Exit_asks_first()
 		{
-			Run(started, not_now, Menu("menuItem3"), Answer("Do you wan't to exit DynamicDns?", "No"),
-				Menu("menuItem3"), Answer("Do you wan't to exit DynamicDns?", "Yes"));
+			Run(started, not_now, Menu("mnExit"), Answer("Do you wan't to exit DynamicDns?", "No"),
+				Menu("mnExit"), Answer("Do you wan't to exit DynamicDns?", "Yes"));
 
 			Assert.False(ClosedByTest);
 		}
