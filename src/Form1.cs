@@ -323,10 +323,7 @@ namespace DynamicIPUpdate
 				registerme();
 			}
 			this.timer_ip_update.Tick += new EventHandler(timer_ip_update_Tick);
-            int m = 1000;
-            int s = 60;
-            int ms = m * s;
-			this.timer_ip_update.Interval = 5* ms;
+			this.timer_ip_update.Interval = 5 * 60 * 1000;
 			this.timer_ip_update.Start();
 		}
 
@@ -442,12 +439,12 @@ namespace DynamicIPUpdate
 							string[] str_response_info = str_resposne.Split(new Char [] {'|'});
 							if(str_response_info.Length > 0)
 							{
-								if(str_response_info[0].ToString().Trim() == "Successfull")
+								if(str_response_info[0].Trim() == "Successfull")
 								{
 									registration = reader.read();
-									registration.registration.Rows[0]["ip"]= str_response_info[1].ToString().Trim();
+									registration.registration.Rows[0]["ip"]= str_response_info[1].Trim();
 									reader.write(registration);
-									str_resposne = str_response_info[0].ToString().Trim();
+									str_resposne = str_response_info[0].Trim();
 								}
 							}
 
@@ -462,7 +459,7 @@ namespace DynamicIPUpdate
 			}
 			catch(Exception ex)
 			{
-				MessageBox.Show(ex.Message.ToString());
+				MessageBox.Show(ex.Message);
 			}
 
 		}
@@ -609,7 +606,7 @@ namespace DynamicIPUpdate
             runKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
             if (runKey.GetValue("Mivato_DynamicDns") == null)
             {
-                runKey.SetValue("Mivato_DynamicDns", Application.ExecutablePath.ToString());
+                runKey.SetValue("Mivato_DynamicDns", Application.ExecutablePath);
             }
             runKey.Close();
             this.mn_run_at_startup_enable.Enabled = false;
