@@ -335,7 +335,7 @@ namespace DynamicIPUpdate
             string str_update_info  = "";
             DateTime dt_update_info;
             DateTime compare_time;
-            int days;
+            int compare_result;
             web_data web;
             DataRow dr;
             
@@ -354,8 +354,8 @@ namespace DynamicIPUpdate
                         compare_time = dt_update_info.AddMilliseconds(this.update_check_interval);
 
                         //time has elasped perform check update
-                        days = DateTime.Compare(compare_time, System.DateTime.Now);
-                        if ( days == 0 || days < 0 )
+                        compare_result = DateTime.Compare(compare_time, System.DateTime.Now);
+                        if ( compare_result == 0 || compare_result < 0 )
                         {
                             web = new web_data();
                             web.check_update();
@@ -430,13 +430,13 @@ namespace DynamicIPUpdate
 					{
 						web_data web = new web_data();
 						System.Net.WebResponse response = web.getPage("http://ddns-service.example/remote_update.php","remote_update=1&user_name="+Uri.EscapeDataString(registration.registration.Rows[0]["user_name"].ToString().Trim())+"&password="+Uri.EscapeDataString(registration.registration.Rows[0]["password"].ToString().Trim()));
-						string str_resposne = "";
+						string str_response = "";
 						if(response != null)
 						{
 							System.IO.Stream stream = response.GetResponseStream();
 							System.IO.StreamReader sr = new System.IO.StreamReader(stream);
-							str_resposne = sr.ReadToEnd();
-							string[] str_response_info = str_resposne.Split(new Char [] {'|'});
+							str_response = sr.ReadToEnd();
+							string[] str_response_info = str_response.Split(new Char [] {'|'});
 							if(str_response_info.Length > 0)
 							{
 								if(str_response_info[0].Trim() == "Successfull")
@@ -444,13 +444,13 @@ namespace DynamicIPUpdate
 									registration = reader.read();
 									registration.registration.Rows[0]["ip"]= str_response_info[1].Trim();
 									reader.write(registration);
-									str_resposne = str_response_info[0].Trim();
+									str_response = str_response_info[0].Trim();
 								}
 							}
 
 							response.Close();
                             if (show_message)
-                                MessageBox.Show(str_resposne, "Message");
+                                MessageBox.Show(str_response, "Message");
 						}
 					}
 
@@ -527,30 +527,30 @@ namespace DynamicIPUpdate
 		{
 			read_data reader = new read_data();
 			reg_info registration = reader.read();
-			bool registered = false;
+			bool removed = false;
 			if(registration != null)
 			{
 				if(registration.registration.Rows.Count > 0)
 				{
 					web_data web = new web_data();
                     System.Net.WebResponse response = web.getPage("http://www.ddns-service.example/remote_remove_registration.php", "remote_register_remove=1&user_name=" + Uri.EscapeDataString(registration.registration.Rows[0]["user_name"].ToString().Trim())+"&subdomain="+Uri.EscapeDataString(registration.registration.Rows[0]["subdomain"].ToString().Trim())+"&password="+Uri.EscapeDataString(registration.registration.Rows[0]["password"].ToString().Trim())+"&email="+Uri.EscapeDataString(registration.registration.Rows[0]["email"].ToString().Trim())+"&ip="+Uri.EscapeDataString(registration.registration.Rows[0]["ip"].ToString().Trim()));
-					string str_resposne = "";
+					string str_response = "";
 					if(response != null)
 					{
 						System.IO.Stream stream = response.GetResponseStream();
 						System.IO.StreamReader sr = new System.IO.StreamReader(stream);
-						str_resposne = sr.ReadToEnd();
+						str_response = sr.ReadToEnd();
 						response.Close();
 					}
-					if(str_resposne == "Successfull")
+					if(str_response == "Successfull")
 					{
 						reader.delete();
-						registered = true;
+						removed = true;
 						MessageBox.Show("Registration removed","Success");
 					}
 				}
 			}
-			if(!registered)
+			if(!removed)
 				MessageBox.Show("Incorrect registration information","Error");
 		}
         #endregion
@@ -569,8 +569,8 @@ namespace DynamicIPUpdate
 
 		private void mnUpdate_Click(object sender, System.EventArgs e)
 		{
-			updateme one = new updateme();
-			one.ShowDialog();
+			updateme update = new updateme();
+			update.ShowDialog();
 		}
         #endregion
 		private void linkLabel1_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
